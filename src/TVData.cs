@@ -43,20 +43,25 @@ namespace TVDataSourceLib
         {
             // Safe cast because LoadAsync always passes the callback as the user state.
             var callback = (Action<LoadTVDataCompletedEventArgs>)e.UserState;
+            LoadTVDataCompletedEventArgs args;
 
             try
             {
                 // e.Result is read only when the download succeeded, since reading it otherwise
                 // throws.
                 var result = !e.Cancelled && e.Error == null ? ParseFromString(e.Result) : null;
-                callback.Invoke(new LoadTVDataCompletedEventArgs(result, e.Error, e.Cancelled, null));
+                args = new LoadTVDataCompletedEventArgs(result, e.Error, e.Cancelled, null);
             }
             catch (Exception ex)
             {
                 // Parse failures are reported through the callback as the error rather than thrown
                 // to the event source.
-                callback.Invoke(new LoadTVDataCompletedEventArgs(null, ex, false, null));
+                args = new LoadTVDataCompletedEventArgs(null, ex, false, null);
             }
+
+            // The callback runs once, outside the try, so its own exception is not reported as a
+            // load error.
+            callback.Invoke(args);
         }
 
         /// <exception cref="FormatException">

@@ -1,10 +1,12 @@
 namespace TVDataSourceLib.Tests
 {
     using System;
+    using System.Collections.Concurrent;
     using System.IO;
     using System.Linq;
     using System.Net;
     using System.Reflection;
+    using System.Threading;
     using System.Threading.Tasks;
     using Xunit;
 
@@ -74,6 +76,28 @@ namespace TVDataSourceLib.Tests
         }
 
         [Fact]
+        public async Task LoadAsync_DoesNotReportCallbackExceptionAsLoadError()
+        {
+            var path = Path.GetTempFileName();
+            File.WriteAllText(path, Document);
+            var context = new CatchingContext();
+            var errors = new ConcurrentQueue<Exception>();
+            var previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(context);
+            TVData.LoadAsync(new Uri(path), e =>
+            {
+                errors.Enqueue(e.Error);
+                throw new InvalidOperationException("callback failed");
+            });
+            SynchronizationContext.SetSynchronizationContext(previous);
+
+            var thrown = await context.Thrown.Task;
+            File.Delete(path);
+            Assert.IsType<InvalidOperationException>(thrown);
+            Assert.Equal(new Exception[] { null }, errors);
+        }
+
+        [Fact]
         public void LoadAsync_RequiresCallback()
         {
             Assert.Throws<ArgumentNullException>(() => TVData.LoadAsync(new Uri("http://localhost/tv.xml"), null));
@@ -90,6 +114,29 @@ namespace TVDataSourceLib.Tests
             finally
             {
                 File.Delete(path);
+            }
+        }
+
+        /// <summary>
+        /// Runs posted completions on the thread pool and keeps the exception one throws.
+        /// </summary>
+        private sealed class CatchingContext : SynchronizationContext
+        {
+            public readonly TaskCompletionSource<Exception> Thrown = new TaskCompletionSource<Exception>(TaskCreationOptions.RunContinuationsAsynchronously);
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                base.Post(_ =>
+                {
+                    try
+                    {
+                        d(state);
+                    }
+                    catch (Exception ex)
+                    {
+                        this.Thrown.TrySetResult(ex);
+                    }
+                }, null);
             }
         }
 
