@@ -91,7 +91,7 @@ namespace TVDataSourceLib.Tests
             });
             SynchronizationContext.SetSynchronizationContext(previous);
 
-            var thrown = await context.Thrown.Task;
+            var thrown = await context.Thrown.Task.WaitAsync(TimeSpan.FromSeconds(30));
             File.Delete(path);
             Assert.IsType<InvalidOperationException>(thrown);
             Assert.Equal(new Exception[] { null }, errors);
@@ -144,7 +144,7 @@ namespace TVDataSourceLib.Tests
         {
             var completion = new TaskCompletionSource<LoadTVDataCompletedEventArgs>(TaskCreationOptions.RunContinuationsAsynchronously);
             TVData.LoadAsync(uri, completion.SetResult);
-            return completion.Task;
+            return completion.Task.WaitAsync(TimeSpan.FromSeconds(30));
         }
     }
 }
