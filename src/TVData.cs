@@ -125,7 +125,7 @@ namespace TVDataSourceLib
                 var blackoutRegion = content.GetOptionalAttribute("BlackoutRegion", string.Empty);
                 var thumbnailSource = content.GetOptionalAttribute("ThumbnailImageUri", null);
 
-                var description_new = new ChannelDescription(
+                var channelDescription = new ChannelDescription(
                     GetContentType(contentType),
                     title,
                     description,
@@ -135,7 +135,7 @@ namespace TVDataSourceLib
                     thumbnailSource != null ? new Uri(thumbnailSource, UriKind.Absolute) : null  // relative thumbnail source is illegal
                     );
 
-                data.Channels.Add(description_new);
+                data.Channels.Add(channelDescription);
             }
         }
 
