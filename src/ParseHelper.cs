@@ -19,7 +19,7 @@ namespace TVDataSourceLib
         public static List<int> ParseNumberList(string text)
         {
             // Input must be non-null; an empty string yields an empty list.
-            var blackoutRegions = new List<int>();
+            var numbers = new List<int>();
             var smallerRanges = text.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             foreach (var range in smallerRanges)
             {
@@ -30,13 +30,13 @@ namespace TVDataSourceLib
                 var to = (numbersInRange.Length > 1 ? int.Parse(numbersInRange[1]) : from);
                 // If "to" is less than "from", the count is negative and Enumerable.Range throws;
                 // duplicates across parts are kept.
-                blackoutRegions.AddRange(Enumerable.Range(from, to - from + 1));
+                numbers.AddRange(Enumerable.Range(from, to - from + 1));
             }
 
             // Sorted so callers get ascending order regardless of the order written, e.g. "8,1-2"
             // gives 1, 2, 8.
-            blackoutRegions.Sort();
-            return blackoutRegions;
+            numbers.Sort();
+            return numbers;
         }
 
         /// <summary>
